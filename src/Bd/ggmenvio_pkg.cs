@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Windows.Forms;
 using Dalrazo;
-using Dalrazo.Windows.Forms;
 
 namespace Dalrazo.Rf.RecepcionProveedor.Bd
 {
