@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using Dalrazo.Bd;
-using Dalrazo.Bd.ParametrosDalrazo;
+using Dalrazo.Rf.RecepcionProveedor.Bd;
 
 namespace Dalrazo.Bd.ConversionUnidades
 {
