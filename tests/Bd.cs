@@ -35,6 +35,26 @@ namespace Dalrazo.Rf.RecepcionProveedor.Tests
     }
 
     /// <summary>
+    /// One value from SQL with @a, @b... parameters, in the transaction.
+    /// </summary>
+    public static T Consulta<T>(IDbTransaction p_transaccion, String p_sql, params Object[] p_valores)
+    {
+      using (IDbCommand comando = p_transaccion.Connection.CreateCommand())
+      {
+        comando.Transaction = p_transaccion;
+        comando.CommandText = p_sql;
+        for (Int32 i = 0; i < p_valores.Length; i++)
+        {
+          IDbDataParameter parametro = comando.CreateParameter();
+          parametro.ParameterName = ((Char)('a' + i)).ToString();
+          parametro.Value = p_valores[i];
+          comando.Parameters.Add(parametro);
+        }
+        return (T)Convert.ChangeType(comando.ExecuteScalar(), typeof(T));
+      }
+    }
+
+    /// <summary>
     /// Sets an app setting (null removes it) for the rest of the run. Mono builds
     /// ConfigurationManager.AppSettings anew from its cached section at every read, so the
     /// section itself is changed.
