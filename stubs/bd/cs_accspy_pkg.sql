@@ -155,3 +155,14 @@ BEGIN
   END IF;
   p_tipo_mensaje := 'OK';
 END $$;
+
+-- Unidades del artículo para su visualización: primera y segunda unidad, unidad de presentación,
+-- la primera unidad, la segunda, y la unidad visual de presentación (la de presentación, o la
+-- segunda si no tiene).
+CREATE FUNCTION cs_accspy_pkg.dame_articulo_presen(p_empgrupo_cod text, p_gaart_cod text,
+  OUT p_gaunidit1 text, OUT p_gaunidit2 text, OUT p_gaunitip_pre text, OUT p_gaunitip_uni1 text,
+  OUT p_gaunitip_segunda_visual text, OUT p_gaunitip_primera_visual text)
+LANGUAGE sql AS $$
+  SELECT gaunitip_primera, gaunitip_segunda, gaunitip_pre, gaunitip_primera, gaunitip_segunda, coalesce(gaunitip_pre, gaunitip_segunda)
+  FROM erp.gaart WHERE empgrupo_cod = p_empgrupo_cod AND gaart_cod = p_gaart_cod
+$$;

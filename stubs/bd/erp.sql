@@ -37,8 +37,19 @@ CREATE TABLE erp.gaart (
 );
 INSERT INTO erp.gaart VALUES
   ('G1', 'TOR6', 'Tornillo M6', 'UD', 'CAJ', 'CAJ'),
-  ('G1', 'ACE1', 'Aceite de oliva 1 l', 'L', 'BOT', 'PAL'),
+  ('G1', 'ACE1', 'Aceite de oliva 1 l', 'L', 'CAJ', 'PAL'),
   ('G1', 'SAC25', 'Saco de cemento 25 kg', 'SAC', 'SAC', 'SAC');
+
+-- Factor de cada unidad del artículo a su primera unidad (ACE1 no tiene factor para PAL).
+CREATE TABLE erp.gaunifac (
+  empgrupo_cod text, gaart_cod text, gaunitip_cod text,
+  factor       numeric NOT NULL,
+  PRIMARY KEY (empgrupo_cod, gaart_cod, gaunitip_cod)
+);
+INSERT INTO erp.gaunifac VALUES
+  ('G1', 'TOR6', 'UD', 1), ('G1', 'TOR6', 'CAJ', 12),
+  ('G1', 'ACE1', 'L', 1), ('G1', 'ACE1', 'CAJ', 6),
+  ('G1', 'SAC25', 'SAC', 1);
 
 -- Tipos de albarán con su último número, y tipos de pedido con el tipo de albarán en que se entregan.
 CREATE TABLE erp.ggalbtip (
