@@ -139,3 +139,28 @@ CREATE TABLE erp.lisparam (
   valor_num numeric,
   PRIMARY KEY (id, nombre)
 );
+
+-- Parámetros del ERP: la impresión va al servidor de informes de esta máquina.
+CREATE TABLE erp.param (
+  nombre text PRIMARY KEY,
+  valor  text
+);
+INSERT INTO erp.param VALUES
+  ('PDA_IMPR_SERVIDOR_DALRAZO', '127.0.0.1'),
+  ('PDA_IMPR_PUERTO', '58890'),
+  ('PDA_IMPR_SERVIDOR_REPORTS', 'rep_dalrazo');
+
+-- Plantillas de los documentos por empresa, documento, tipo, opción y compra/venta (tip_vc
+-- vacío: cualquiera). Los pedidos PI tienen la plantilla en blanco.
+CREATE TABLE erp.ggautdoc (
+  empgrupo_cod text, emp_cod text, documento text, tipo text, opcion text, tip_vc text,
+  plantilla    text NOT NULL
+);
+INSERT INTO erp.ggautdoc VALUES
+  ('G1', 'E1', 'ALBARANES', 'AC', 'RF', NULL, 'ALBCOMPRA.rdf'),
+  ('G1', 'E1', 'ALBETIQ', 'CAC', 'RF', NULL, 'ETIQCOMPRA.rdf'),
+  ('G1', 'E1', 'FACTURAS', 'FV', 'RF', 'V', 'FACVENTA.rdf'),
+  ('G1', 'E1', 'FACTURAS', 'FV', 'RF', 'C', 'FACCOMPRA.rdf'),
+  ('G1', 'E1', 'OFERTAS', 'OF', 'RF', 'V', 'OFERTA.rdf'),
+  ('G1', 'E1', 'PEDIDOS', 'PC', 'RF', NULL, 'PEDCOMPRA.rdf'),
+  ('G1', 'E1', 'PEDIDOS', 'PI', 'RF', NULL, '');
