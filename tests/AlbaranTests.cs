@@ -38,13 +38,13 @@ namespace Dalrazo.Rf.RecepcionProveedor.Tests
       IDbConnection conexion = Bd.Conectar();
       Func<Int64> albaranes = () => RecepcionTests.Consulta<Int64>(conexion, "SELECT count(*) FROM erp.ggalb");
       Int64 antes = albaranes();
-      Decimal pendiente = RecepcionTests.Consulta<Decimal>(conexion, "SELECT c_pedida - c_entregada FROM erp.ggpedlin WHERE ggpedtip_cod = 'PC' AND n_pedido = 2 AND n_lin = 1");
+      Decimal pendiente = RecepcionTests.Pendiente(conexion, "PC", 2, 1);
 
       Exception error = Assert.Throws<Exception>(() => UtilidadesBd.Ejecutar(conexion, p_transaccion =>
         Albaran.Generar(p_transaccion, "G1", "E1", new[] { Pedido("PC", 2, 1, 1), Pedido("PC", 1, 1, 999) }).ToArray()));
       Assert.StartsWith("La cantidad 999 de la línea PC/1/1 es mayor que la pendiente", error.Message);
       Assert.Equal(antes, albaranes());
-      Assert.Equal(pendiente, RecepcionTests.Consulta<Decimal>(conexion, "SELECT c_pedida - c_entregada FROM erp.ggpedlin WHERE ggpedtip_cod = 'PC' AND n_pedido = 2 AND n_lin = 1"));
+      Assert.Equal(pendiente, RecepcionTests.Pendiente(conexion, "PC", 2, 1));
 
       Bd.EnTransaccion(p_transaccion =>
       {

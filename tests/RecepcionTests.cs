@@ -10,7 +10,7 @@ namespace Dalrazo.Rf.RecepcionProveedor.Tests
 {
   public class RecepcionTests
   {
-    private static Decimal Pendiente(IDbConnection p_conexion, String p_ggpedtip_cod, Int32 p_n_pedido, Int32 p_n_lin)
+    internal static Decimal Pendiente(IDbConnection p_conexion, String p_ggpedtip_cod, Int32 p_n_pedido, Int32 p_n_lin)
     {
       return Consulta<Decimal>(p_conexion, "SELECT c_pedida - c_entregada FROM erp.ggpedlin WHERE ggpedtip_cod = @a AND n_pedido = @b AND n_lin = @c", p_ggpedtip_cod, p_n_pedido, p_n_lin);
     }
