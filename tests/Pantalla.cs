@@ -14,13 +14,25 @@ namespace Dalrazo.Rf.RecepcionProveedor.Tests
     {
       Queue<Action<Form>> pasos = new Queue<Action<Form>>(p_pasos);
       Exception error = null;
+      Int32 espera = 0;
       using (Timer reloj = new Timer { Interval = 300 })
       {
         reloj.Tick += (s, e) =>
         {
-          if (pasos.Count == 0 || Application.OpenForms.Count == 0)
+          if (Application.OpenForms.Count == 0)
             return;
           Form ventana = Application.OpenForms[Application.OpenForms.Count - 1];
+          // A window left open after the last step (a message box, say) fails the test.
+          if (pasos.Count == 0)
+          {
+            if (++espera == 10)
+            {
+              error = new Exception("Quedó abierta la ventana \"" + ventana.Text + "\"");
+              for (Int32 i = Application.OpenForms.Count - 1; i >= 0; i--)
+                Application.OpenForms[i].Close();
+            }
+            return;
+          }
           Action<Form> paso = pasos.Dequeue();
           // Posted, so that a step that opens a modal window does not hold the timer.
           ventana.BeginInvoke((Action)(() =>

@@ -63,6 +63,13 @@ namespace Dalrazo.Rf.RecepcionProveedor.Tests
           Detalle(p_detalles, "U-01", "L1", "1");
           p_detalles.Control<Button>("btnAceptar").PerformClick();
         },
+        p_ventana => AbrirLinea(p_ventana, "PC", 1, 1),
+        p_detalles =>
+        {
+          // Cancelar leaves the line's details as they were.
+          Detalle(p_detalles, "U-01", "L1", "2");
+          p_detalles.Control<Button>("btnCancelar").PerformClick();
+        },
         p_ventana => AbrirLinea(p_ventana, "PI", 1, 2),
         p_detalles =>
         {
