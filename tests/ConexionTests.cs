@@ -35,6 +35,8 @@ namespace Dalrazo.Rf.RecepcionProveedor.Tests
       Assert.Equal("No se indicó base de datos", mensaje);
       Assert.Null(ConexionBd.Conectar("dalrazo", "mala", Bd.Datos, p_error => mensaje = p_error));
       Assert.Contains("dalrazo", mensaje);
+      Assert.Null(ConexionBd.Conectar("dalrazo", "dalrazo", "127.0.0.1:abc/dalrazo", p_error => mensaje = p_error));
+      Assert.Contains("format", mensaje);
     }
 
     [Fact]

@@ -46,36 +46,33 @@ namespace Oracle.ManagedDataAccess.Client
 
     internal NpgsqlConnection Npgsql { get { return conexion; } }
 
-    public override String ConnectionString
-    {
-      get { return cadena; }
-      set
-      {
-        // host:port/database, as in Oracle's EZConnect form.
-        var oracle = new OracleConnectionStringBuilder(value);
-        var origen = oracle.DataSource ?? "";
-        var barra = origen.IndexOf('/');
-        var servidor = barra < 0 ? origen : origen.Substring(0, barra);
-        var dosPuntos = servidor.LastIndexOf(':');
-        var npgsql = new NpgsqlConnectionStringBuilder
-        {
-          Host = dosPuntos < 0 ? servidor : servidor.Substring(0, dosPuntos),
-          Port = dosPuntos < 0 ? 5432 : Int32.Parse(servidor.Substring(dosPuntos + 1)),
-          Database = barra < 0 ? null : origen.Substring(barra + 1),
-          Username = oracle.UserID,
-          Password = oracle.Password
-        };
-        conexion.ConnectionString = npgsql.ConnectionString;
-        cadena = value;
-      }
-    }
+    // Kept as given; like Oracle's driver, Data Source is resolved only when the connection opens.
+    public override String ConnectionString { get { return cadena; } set { cadena = value; } }
 
     public override String Database { get { return conexion.Database; } }
     public override String DataSource { get { return conexion.DataSource; } }
     public override String ServerVersion { get { return conexion.ServerVersion; } }
     public override ConnectionState State { get { return conexion.State; } }
     public override void ChangeDatabase(String p_bd) { conexion.ChangeDatabase(p_bd); }
-    public override void Open() { conexion.Open(); }
+    public override void Open()
+    {
+      // host:port/database, as in Oracle's EZConnect form.
+      var oracle = new OracleConnectionStringBuilder(cadena);
+      var origen = oracle.DataSource ?? "";
+      var barra = origen.IndexOf('/');
+      var servidor = barra < 0 ? origen : origen.Substring(0, barra);
+      var dosPuntos = servidor.LastIndexOf(':');
+      var npgsql = new NpgsqlConnectionStringBuilder
+      {
+        Host = dosPuntos < 0 ? servidor : servidor.Substring(0, dosPuntos),
+        Port = dosPuntos < 0 ? 5432 : Int32.Parse(servidor.Substring(dosPuntos + 1)),
+        Database = barra < 0 ? null : origen.Substring(barra + 1),
+        Username = oracle.UserID,
+        Password = oracle.Password
+      };
+      conexion.ConnectionString = npgsql.ConnectionString;
+      conexion.Open();
+    }
     public override void Close() { conexion.Close(); }
 
     protected override DbTransaction BeginDbTransaction(IsolationLevel p_nivel)
