@@ -33,7 +33,11 @@ namespace Dalrazo.Rf.RecepcionProveedor.Bd
     public static IEnumerable<LINEA_PDTE> DAME_LINEAS_PDTES_GGCLIPR(IDbTransaction p_transaccion, String p_empgrupo_cod, String p_emp_cod, String p_tip_vc, Int32? p_ggclipr_cod)
     {
       IDbConnection conexion = p_transaccion.Connection;
+
+      // Declaración de la clase delegada
       __DAME_LINEAS_PDTES_GGCLIPR __cs_accspy_pkg__dame_lineas_pdtes_ggclipr;
+
+      // Instanciación de la clase delegada
       try
       {
         __cs_accspy_pkg__dame_lineas_pdtes_ggclipr = Funcion.Crear<__DAME_LINEAS_PDTES_GGCLIPR>(conexion, null);
@@ -42,6 +46,8 @@ namespace Dalrazo.Rf.RecepcionProveedor.Bd
       {
         throw new DalrazoException(excepcion.Message, "CS_ACCSPY_PKG.DAME_LINEAS_PDTES_GGCLIPR");
       }
+
+      // Invocación del función
       IEnumerable<LINEA_PDTE> resultado;
       try
       {
@@ -51,6 +57,7 @@ namespace Dalrazo.Rf.RecepcionProveedor.Bd
       {
         throw new DalrazoException(excepcion.Message, "CS_ACCSPY_PKG.DAME_LINEAS_PDTES_GGCLIPR");
       }
+
       return resultado;
     }
 
@@ -63,7 +70,11 @@ namespace Dalrazo.Rf.RecepcionProveedor.Bd
     public static void INICIA_ENTREGA(IDbTransaction p_transaccion, String p_empgrupo_cod, String p_emp_cod, String p_tip_vc, String p_ggpedtip_cod, Int32? p_n_pedido, String p_accion, Decimal? p_id_lisparam, out String p_tipo_mensaje, out String p_mensaje, out String p_rowid, out String p_ggalbtip_cod, out Int32? p_n_albaran)
     {
       IDbConnection conexion = p_transaccion.Connection;
+
+      // Declaración de la clase delegada
       __INICIA_ENTREGA __cs_accspy_pkg__inicia_entrega;
+
+      // Instanciación de la clase delegada
       try
       {
         __cs_accspy_pkg__inicia_entrega = Funcion.Crear<__INICIA_ENTREGA>(conexion, null);
@@ -72,6 +83,8 @@ namespace Dalrazo.Rf.RecepcionProveedor.Bd
       {
         throw new DalrazoException(excepcion.Message, "CS_ACCSPY_PKG.INICIA_ENTREGA");
       }
+
+      // Invocación del función
       try
       {
         __cs_accspy_pkg__inicia_entrega(p_transaccion, p_empgrupo_cod, p_emp_cod, p_tip_vc, p_ggpedtip_cod, p_n_pedido, p_accion, p_id_lisparam, out p_tipo_mensaje, out p_mensaje, out p_rowid, out p_ggalbtip_cod, out p_n_albaran);
@@ -91,7 +104,11 @@ namespace Dalrazo.Rf.RecepcionProveedor.Bd
     public static void ENTREGA_LINEA(IDbTransaction p_transaccion, String p_empgrupo_cod, String p_emp_cod, String p_tip_vc, String p_ggpedtip_cod, Int32? p_n_pedido, Int32? p_n_lin, String p_ggalbtip_cod, Int32? p_n_albaran, Decimal? p_c_unid1, Decimal? p_c_unid2, Decimal? p_precio, String p_observaciones, out String p_tipo_mensaje, out String p_mensaje, out String p_rowid, out String p_rowid_linea)
     {
       IDbConnection conexion = p_transaccion.Connection;
+
+      // Declaración de la clase delegada
       __ENTREGA_LINEA __cs_accspy_pkg__entrega_linea;
+
+      // Instanciación de la clase delegada
       try
       {
         __cs_accspy_pkg__entrega_linea = Funcion.Crear<__ENTREGA_LINEA>(conexion, null);
@@ -100,6 +117,8 @@ namespace Dalrazo.Rf.RecepcionProveedor.Bd
       {
         throw new DalrazoException(excepcion.Message, "CS_ACCSPY_PKG.ENTREGA_LINEA");
       }
+
+      // Invocación del función
       try
       {
         __cs_accspy_pkg__entrega_linea(p_transaccion, p_empgrupo_cod, p_emp_cod, p_tip_vc, p_ggpedtip_cod, p_n_pedido, p_n_lin, p_ggalbtip_cod, p_n_albaran, p_c_unid1, p_c_unid2, p_precio, p_observaciones, out p_tipo_mensaje, out p_mensaje, out p_rowid, out p_rowid_linea);
@@ -119,7 +138,11 @@ namespace Dalrazo.Rf.RecepcionProveedor.Bd
     public static void ENTREGA_LOTE(IDbTransaction p_transaccion, String p_empgrupo_cod, String p_emp_cod, String p_tip_vc, String p_ggpedtip_cod, Int32? p_n_pedido, Int32? p_n_lin, String p_ggalbtip_cod, Int32? p_n_albaran, String p_rowid_linea, String p_gaart_cod, String p_gaalmnom_cod, String p_gaubic_cod, String p_lote, Decimal? p_c_unid1, Decimal? p_c_unid2, DateTime? p_f_caducidad, String p_n_serie, out String p_tipo_mensaje, out String p_mensaje, out String p_rowid)
     {
       IDbConnection conexion = p_transaccion.Connection;
+
+      // Declaración de la clase delegada
       __ENTREGA_LOTE __cs_accspy_pkg__entrega_lote;
+
+      // Instanciación de la clase delegada
       try
       {
         __cs_accspy_pkg__entrega_lote = Funcion.Crear<__ENTREGA_LOTE>(conexion, null);
@@ -128,6 +151,8 @@ namespace Dalrazo.Rf.RecepcionProveedor.Bd
       {
         throw new DalrazoException(excepcion.Message, "CS_ACCSPY_PKG.ENTREGA_LOTE");
       }
+
+      // Invocación del función
       try
       {
         __cs_accspy_pkg__entrega_lote(p_transaccion, p_empgrupo_cod, p_emp_cod, p_tip_vc, p_ggpedtip_cod, p_n_pedido, p_n_lin, p_ggalbtip_cod, p_n_albaran, p_rowid_linea, p_gaart_cod, p_gaalmnom_cod, p_gaubic_cod, p_lote, p_c_unid1, p_c_unid2, p_f_caducidad, p_n_serie, out p_tipo_mensaje, out p_mensaje, out p_rowid);
@@ -147,7 +172,11 @@ namespace Dalrazo.Rf.RecepcionProveedor.Bd
     public static void TERMINA_ENTREGA_LINEA(IDbTransaction p_transaccion, String p_empgrupo_cod, String p_emp_cod, String p_tip_vc, String p_ggpedtip_cod, Int32? p_n_pedido, Int32? p_n_lin, String p_ggalbtip_cod, Int32? p_n_albaran, String p_rowid_linea, Decimal? p_c_unid2, String p_observaciones, out String p_tipo_mensaje, out String p_mensaje)
     {
       IDbConnection conexion = p_transaccion.Connection;
+
+      // Declaración de la clase delegada
       __TERMINA_ENTREGA_LINEA __cs_accspy_pkg__termina_entrega_linea;
+
+      // Instanciación de la clase delegada
       try
       {
         __cs_accspy_pkg__termina_entrega_linea = Funcion.Crear<__TERMINA_ENTREGA_LINEA>(conexion, null);
@@ -156,6 +185,8 @@ namespace Dalrazo.Rf.RecepcionProveedor.Bd
       {
         throw new DalrazoException(excepcion.Message, "CS_ACCSPY_PKG.TERMINA_ENTREGA_LINEA");
       }
+
+      // Invocación del función
       try
       {
         __cs_accspy_pkg__termina_entrega_linea(p_transaccion, p_empgrupo_cod, p_emp_cod, p_tip_vc, p_ggpedtip_cod, p_n_pedido, p_n_lin, p_ggalbtip_cod, p_n_albaran, p_rowid_linea, p_c_unid2, p_observaciones, out p_tipo_mensaje, out p_mensaje);
@@ -175,7 +206,11 @@ namespace Dalrazo.Rf.RecepcionProveedor.Bd
     public static void TERMINA_ENTREGA(IDbTransaction p_transaccion, String p_empgrupo_cod, String p_emp_cod, String p_tip_vc, String p_ggalbtip_cod, Int32? p_n_albaran, String p_ggmenvio_cod, Decimal? p_n_bultos, Decimal? p_peso, String p_matricula, String p_su_albaran, DateTime? p_f_albaran, String p_observaciones, out String p_tipo_mensaje, out String p_mensaje)
     {
       IDbConnection conexion = p_transaccion.Connection;
+
+      // Declaración de la clase delegada
       __TERMINA_ENTREGA __cs_accspy_pkg__termina_entrega;
+
+      // Instanciación de la clase delegada
       try
       {
         __cs_accspy_pkg__termina_entrega = Funcion.Crear<__TERMINA_ENTREGA>(conexion, null);
@@ -184,6 +219,8 @@ namespace Dalrazo.Rf.RecepcionProveedor.Bd
       {
         throw new DalrazoException(excepcion.Message, "CS_ACCSPY_PKG.TERMINA_ENTREGA");
       }
+
+      // Invocación del función
       try
       {
         __cs_accspy_pkg__termina_entrega(p_transaccion, p_empgrupo_cod, p_emp_cod, p_tip_vc, p_ggalbtip_cod, p_n_albaran, p_ggmenvio_cod, p_n_bultos, p_peso, p_matricula, p_su_albaran, p_f_albaran, p_observaciones, out p_tipo_mensaje, out p_mensaje);
@@ -203,7 +240,11 @@ namespace Dalrazo.Rf.RecepcionProveedor.Bd
     public static void DAME_ARTICULO_PRESEN(IDbTransaction p_transaccion, String p_empgrupo_cod, String p_gaart_cod, out String p_gaunidit1, out String p_gaunidit2, out String p_gaunitip_pre, out String p_gaunitip_uni1, out String p_gaunitip_segunda_visual, out String p_gaunitip_primera_visual)
     {
       IDbConnection conexion = p_transaccion.Connection;
+
+      // Declaración de la clase delegada
       __DAME_ARTICULO_PRESEN __cs_accspy_pkg__dame_articulo_presen;
+
+      // Instanciación de la clase delegada
       try
       {
         __cs_accspy_pkg__dame_articulo_presen = Funcion.Crear<__DAME_ARTICULO_PRESEN>(conexion, null);
@@ -212,6 +253,8 @@ namespace Dalrazo.Rf.RecepcionProveedor.Bd
       {
         throw new DalrazoException(excepcion.Message, "CS_ACCSPY_PKG.DAME_ARTICULO_PRESEN");
       }
+
+      // Invocación del función
       try
       {
         __cs_accspy_pkg__dame_articulo_presen(p_transaccion, p_empgrupo_cod, p_gaart_cod, out p_gaunidit1, out p_gaunidit2, out p_gaunitip_pre, out p_gaunitip_uni1, out p_gaunitip_segunda_visual, out p_gaunitip_primera_visual);

@@ -19,7 +19,11 @@ namespace Dalrazo.Rf.RecepcionProveedor.Bd
     public static String PLANTILLA(IDbTransaction p_transaccion, String p_empgrupo_cod, String p_emp_cod, String p_documento, String p_tipo, String p_opcion, String p_ggclipr_cod)
     {
       IDbConnection conexion = p_transaccion.Connection;
+
+      // Declaración de la clase delegada
       __PLANTILLA __ggautdoc_pkg__plantilla;
+
+      // Instanciación de la clase delegada
       try
       {
         __ggautdoc_pkg__plantilla = Funcion.Crear<__PLANTILLA>(conexion, null);
@@ -28,6 +32,8 @@ namespace Dalrazo.Rf.RecepcionProveedor.Bd
       {
         throw new DalrazoException(excepcion.Message, "GGAUTDOC_PKG.PLANTILLA");
       }
+
+      // Invocación del función
       String resultado;
       try
       {
@@ -37,6 +43,7 @@ namespace Dalrazo.Rf.RecepcionProveedor.Bd
       {
         throw new DalrazoException(excepcion.Message, "GGAUTDOC_PKG.PLANTILLA");
       }
+
       return resultado;
     }
 
@@ -50,7 +57,11 @@ namespace Dalrazo.Rf.RecepcionProveedor.Bd
     public static String DAME_PLANTILLA(IDbTransaction p_transaccion, String p_empgrupo_cod, String p_emp_cod, String p_documento, String p_tipo, String p_opcion, String p_tip_vc, String p_ggclipr_cod, String p_idioma)
     {
       IDbConnection conexion = p_transaccion.Connection;
+
+      // Declaración de la clase delegada
       __DAME_PLANTILLA __ggautdoc_pkg__dame_plantilla;
+
+      // Instanciación de la clase delegada
       try
       {
         __ggautdoc_pkg__dame_plantilla = Funcion.Crear<__DAME_PLANTILLA>(conexion, null);
@@ -59,6 +70,8 @@ namespace Dalrazo.Rf.RecepcionProveedor.Bd
       {
         throw new DalrazoException(excepcion.Message, "GGAUTDOC_PKG.DAME_PLANTILLA");
       }
+
+      // Invocación del función
       String resultado;
       try
       {
@@ -68,6 +81,7 @@ namespace Dalrazo.Rf.RecepcionProveedor.Bd
       {
         throw new DalrazoException(excepcion.Message, "GGAUTDOC_PKG.DAME_PLANTILLA");
       }
+
       return resultado;
     }
   }

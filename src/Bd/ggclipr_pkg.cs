@@ -19,7 +19,11 @@ namespace Dalrazo.Rf.RecepcionProveedor.Bd
     public static String DAME_NOMBRE_CLIENTE(IDbTransaction p_transaccion, String p_empgrupo_cod, String p_tip_vc, Int32? p_ggclipr_cod)
     {
       IDbConnection conexion = p_transaccion.Connection;
+
+      // Declaración de la clase delegada
       __DAME_NOMBRE_CLIENTE __ggclipr_pkg__dame_nombre_cliente;
+
+      // Instanciación de la clase delegada
       try
       {
         __ggclipr_pkg__dame_nombre_cliente = Funcion.Crear<__DAME_NOMBRE_CLIENTE>(conexion, null);
@@ -28,6 +32,8 @@ namespace Dalrazo.Rf.RecepcionProveedor.Bd
       {
         throw new DalrazoException(excepcion.Message, "GGCLIPR_PKG.DAME_NOMBRE_CLIENTE");
       }
+
+      // Invocación del función
       String resultado;
       try
       {
@@ -37,6 +43,7 @@ namespace Dalrazo.Rf.RecepcionProveedor.Bd
       {
         throw new DalrazoException(excepcion.Message, "GGCLIPR_PKG.DAME_NOMBRE_CLIENTE");
       }
+
       return resultado;
     }
   }

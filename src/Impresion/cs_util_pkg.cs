@@ -18,7 +18,11 @@ namespace Dalrazo.Rf.RecepcionProveedor.Impresion
     public static void LLAMADA_URL(IDbTransaction p_transaccion, String p_servidor, Int32? p_puerto, String p_url, String p_datos, out String p_resultado, out String p_tipo_contenido)
     {
       IDbConnection conexion = p_transaccion.Connection;
+
+      // Declaración de la clase delegada
       __LLAMADA_URL __cs_util_pkg__llamada_url;
+
+      // Instanciación de la clase delegada
       try
       {
         __cs_util_pkg__llamada_url = Funcion.Crear<__LLAMADA_URL>(conexion, null);
@@ -27,6 +31,8 @@ namespace Dalrazo.Rf.RecepcionProveedor.Impresion
       {
         throw new DalrazoException(excepcion.Message, "CS_UTIL_PKG.LLAMADA_URL");
       }
+
+      // Invocación del función
       try
       {
         __cs_util_pkg__llamada_url(p_transaccion, p_servidor, p_puerto, p_url, p_datos, out p_resultado, out p_tipo_contenido);

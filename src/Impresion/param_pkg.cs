@@ -19,7 +19,11 @@ namespace Dalrazo.Rf.RecepcionProveedor.Impresion
     public static String DAME_PARAM(IDbTransaction p_transaccion, String p_param)
     {
       IDbConnection conexion = p_transaccion.Connection;
+
+      // Declaración de la clase delegada
       __DAME_PARAM __param_pkg__dame_param;
+
+      // Instanciación de la clase delegada
       try
       {
         __param_pkg__dame_param = Funcion.Crear<__DAME_PARAM>(conexion, null);
@@ -28,6 +32,8 @@ namespace Dalrazo.Rf.RecepcionProveedor.Impresion
       {
         throw new DalrazoException(excepcion.Message, "PARAM_PKG.DAME_PARAM");
       }
+
+      // Invocación del función
       String resultado;
       try
       {
@@ -37,6 +43,7 @@ namespace Dalrazo.Rf.RecepcionProveedor.Impresion
       {
         throw new DalrazoException(excepcion.Message, "PARAM_PKG.DAME_PARAM");
       }
+
       return resultado;
     }
   }

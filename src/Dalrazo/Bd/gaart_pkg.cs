@@ -18,7 +18,11 @@ namespace Dalrazo.Bd
     public static void DAME_UNIDADES_ARTICULO(IDbTransaction p_transaccion, String p_empgrupo_cod, String p_gaart_cod, out String p_gaunitip_primera, out String p_gaunitip_segunda)
     {
       IDbConnection conexion = p_transaccion.Connection;
+
+      // Declaración de la clase delegada
       __DAME_UNIDADES_ARTICULO __gaart_pkg__dame_unidades_articulo;
+
+      // Instanciación de la clase delegada
       try
       {
         __gaart_pkg__dame_unidades_articulo = Funcion.Crear<__DAME_UNIDADES_ARTICULO>(conexion, null);
@@ -27,6 +31,8 @@ namespace Dalrazo.Bd
       {
         throw new DalrazoException(excepcion.Message, "GAART_PKG.DAME_UNIDADES_ARTICULO");
       }
+
+      // Invocación del función
       try
       {
         __gaart_pkg__dame_unidades_articulo(p_transaccion, p_empgrupo_cod, p_gaart_cod, out p_gaunitip_primera, out p_gaunitip_segunda);

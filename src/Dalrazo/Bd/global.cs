@@ -19,7 +19,11 @@ namespace Dalrazo.Bd
     public static Decimal? GAUNITIP_C_CONVER_GAART(IDbTransaction p_transaccion, String p_empgrupo_cod, String p_gaart_cod, DateTime? p_fecha, String p_gaunitip_ori, String p_gaunitip_int, String p_gaunitip_des, Decimal? p_cantidad)
     {
       IDbConnection conexion = p_transaccion.Connection;
+
+      // Declaración de la clase delegada
       __GAUNITIP_C_CONVER_GAART __global__gaunitip_c_conver_gaart;
+
+      // Instanciación de la clase delegada
       try
       {
         __global__gaunitip_c_conver_gaart = Funcion.Crear<__GAUNITIP_C_CONVER_GAART>(conexion, null);
@@ -28,6 +32,8 @@ namespace Dalrazo.Bd
       {
         throw new DalrazoException(excepcion.Message, "GLOBAL.GAUNITIP_C_CONVER_GAART");
       }
+
+      // Invocación del función
       Decimal? resultado;
       try
       {
@@ -37,6 +43,7 @@ namespace Dalrazo.Bd
       {
         throw new DalrazoException(excepcion.Message, "GLOBAL.GAUNITIP_C_CONVER_GAART");
       }
+
       return resultado;
     }
   }
