@@ -23,12 +23,8 @@ namespace Dalrazo
     {
       Type tipo = typeof(TDelegate);
       NombreAttribute nombre = (NombreAttribute)Attribute.GetCustomAttribute(tipo, typeof(NombreAttribute));
-      if (nombre == null)
-        throw new ArgumentException(String.Format("{0} no indica el objeto de base de datos", tipo.Name));
       MethodInfo invoke = tipo.GetMethod("Invoke");
       ParameterInfo[] parametros = invoke.GetParameters();
-      if (parametros.Length == 0 || parametros[0].ParameterType != typeof(IDbTransaction))
-        throw new ArgumentException(String.Format("{0} debe recibir primero la transacción", tipo.Name));
 
       Llamada llamada = new Llamada(p_conexion, String.IsNullOrEmpty(p_propietario) ? nombre.Nombre : p_propietario + "." + nombre.Nombre, parametros, invoke.ReturnParameter);
 

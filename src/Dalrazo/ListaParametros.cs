@@ -76,15 +76,9 @@ namespace Dalrazo
 
     /// <summary>
     /// Stores the parameters as a list, runs the action with the list's id and removes the list.
-    /// With no parameters no list is made and the id is null.
     /// </summary>
     public static void Ejecutar(IDbTransaction p_transaccion, Action<IDbTransaction, Decimal?> p_accion, params Param[] p_parametros)
     {
-      if (p_parametros.Length == 0)
-      {
-        p_accion(p_transaccion, null);
-        return;
-      }
       Decimal id_lisparam = Llamar<__CREA>(p_transaccion, "LISPARAM_PKG.CREA")(p_transaccion);
       foreach (Param parametro in p_parametros)
         parametro.Guardar(p_transaccion, id_lisparam);
