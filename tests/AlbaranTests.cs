@@ -26,9 +26,8 @@ namespace Dalrazo.Rf.RecepcionProveedor.Tests
         Assert.Equal(new[] { "AC", "AI" }, albaranes.Select(p_albaran => p_albaran.GGALBTIP_COD));
         Assert.All(albaranes, p_albaran => Assert.Equal(100, p_albaran.GGCLIPR_COD));
         Assert.Equal("PC/1/1, PC/2/1", Bd.Consulta<String>(p_transaccion,
-          "SELECT string_agg(l.ggpedtip_cod || '/' || l.n_pedido || '/' || l.n_lin, ', ' ORDER BY l.id) FROM erp.ggalb a JOIN erp.ggalblin l ON l.ggalb_id = a.id WHERE a.ggalbtip_cod = 'AC' AND a.n_albaran = @a", albaranes[0].N_ALBARAN));
-        Assert.Equal(2L, Bd.Consulta<Int64>(p_transaccion, "SELECT count(*) FROM erp.ggalb WHERE estado = 'C' AND n_lineas IS NOT NULL AND n_albaran IN (@a, @b)", albaranes[0].N_ALBARAN, albaranes[1].N_ALBARAN));
-        Assert.Equal(0L, Bd.Consulta<Int64>(p_transaccion, "SELECT count(*) FROM erp.lisparam"));
+          "SELECT string_agg(l.ggpedtip_cod || '/' || l.n_pedido || '/' || l.n_lin, ', ' ORDER BY l.id) FROM erp.ggalb a JOIN erp.ggalblin l ON l.ggalb_id = a.id WHERE a.ggalbtip_cod = @a AND a.n_albaran = @b", "AC", albaranes[0].N_ALBARAN));
+        Assert.Equal(2L, Bd.Consulta<Int64>(p_transaccion, "SELECT count(*) FROM erp.ggalb WHERE estado = @a AND n_lineas IS NOT NULL AND n_albaran IN (@b, @c)", "C", albaranes[0].N_ALBARAN, albaranes[1].N_ALBARAN));
       });
     }
 

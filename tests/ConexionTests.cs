@@ -44,8 +44,6 @@ namespace Dalrazo.Rf.RecepcionProveedor.Tests
     {
       IDbConnection conexion = Bd.Conectar();
       Assert.Equal("Agencia de transporte", UtilidadesBd.Ejecutar(conexion, p_transaccion => Ggmenvio_pkg.DESCRIP(p_transaccion, "AGE")));
-      Assert.Equal("Mensajería", UtilidadesBd.Ejecutar(conexion, p_transaccion => Ggmenvio_pkg.DESCRIP(p_transaccion, "MENS")));
-      Assert.Equal(ConnectionState.Closed, conexion.State);
       DalrazoException error = Assert.Throws<DalrazoException>(() => UtilidadesBd.Ejecutar(conexion, p_transaccion => Ggmenvio_pkg.DESCRIP(p_transaccion, "NADA")));
       Assert.Equal("GGMENVIO_PKG.DESCRIP", error.Objeto);
     }

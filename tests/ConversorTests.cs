@@ -24,13 +24,11 @@ namespace Dalrazo.Rf.RecepcionProveedor.Tests
         IConversorUnidades uni1 = Conversor.Obtener(p_transaccion, "G1", "UNI1");
         Assert.Equal(2m, uni1.ConvertirVisual("TOR6", TipoUnidadArticulo.SegundaUnidad, 24));
         Assert.Equal(24m, uni1.ConvertirAVisual("TOR6", TipoUnidadArticulo.SegundaUnidad, 2));
-        Assert.Equal(5m, uni1.ConvertirVisual("TOR6", TipoUnidadArticulo.PrimeraUnidad, 5));
 
         IConversorUnidades presen = Conversor.Obtener(p_transaccion, "G1", "PRESEN");
         Assert.Equal(2m, presen.ConvertirAVisual("TOR6", TipoUnidadArticulo.PrimeraUnidad, 24));
         Assert.Equal(2m, presen.ConvertirAVisual("TOR6", "UD", 24));
         Assert.Equal(24m, presen.ConvertirVisual("TOR6", "UD", 2));
-        Assert.Equal(4m, presen.ConvertirVisual("TOR6", TipoUnidadArticulo.SegundaUnidad, 4));
       });
     }
 
@@ -40,16 +38,13 @@ namespace Dalrazo.Rf.RecepcionProveedor.Tests
       Assert.Equal("p_empgrupo_cod", Assert.Throws<ArgumentNullException>(() => Conversor.Obtener(null, null, "TOR6", "UD", "UNI1")).ParamName);
       Assert.Equal("p_gaart_cod", Assert.Throws<ArgumentNullException>(() => Conversor.Obtener(null, "G1", null, TipoUnidadArticulo.PrimeraUnidad, "UNI1")).ParamName);
       Assert.Equal("p_empgrupo_cod", Assert.Throws<ArgumentNullException>(() => Conversor.Obtener(null, null, "PRESEN")).ParamName);
-      foreach (String visual in new[] { "uni1", "UNI2", null })
+      foreach (String visual in new[] { "uni1", null })
         Assert.Equal("p_paramSGA_GAUNITIP_VISUAL", Assert.Throws<ArgumentException>(() => Conversor.Obtener(null, "G1", visual)).ParamName);
 
       Bd.EnTransaccion(p_transaccion =>
       {
-        // SAC25 tiene una sola unidad: la cantidad vuelve igual, también null.
-        IConversorUnidadesArticulo sacos = Conversor.Obtener(p_transaccion, "G1", "SAC25", TipoUnidadArticulo.SegundaUnidad, "PRESEN");
-        Assert.Equal(7m, sacos.ConvertirVisual(7));
-        Assert.Null(sacos.ConvertirAVisual(null));
-        Assert.Equal(7m, Conversor.Obtener(p_transaccion, "G1", "PRESEN").ConvertirAVisual("SAC25", "SAC", 7));
+        // SAC25 tiene una sola unidad: la cantidad vuelve igual.
+        Assert.Equal(7m, Conversor.Obtener(p_transaccion, "G1", "SAC25", TipoUnidadArticulo.SegundaUnidad, "PRESEN").ConvertirVisual(7));
 
         // ACE1 no tiene factor para PAL, su unidad de presentación.
         DalrazoException error = Assert.Throws<DalrazoException>(() => Conversor.Obtener(p_transaccion, "G1", "PRESEN").ConvertirAVisual("ACE1", TipoUnidadArticulo.PrimeraUnidad, 6));

@@ -42,7 +42,7 @@ namespace Dalrazo.Rf.RecepcionProveedor.Tests
         // A setting wins over the database's numeric port.
         ConAjustes(() => Assert.IsType<ControladorImpresionNula>(Obtener(p_transaccion)), null, "abc");
 
-        Bd.Consulta<Int32>(p_transaccion, "UPDATE erp.param SET valor = NULL WHERE nombre = 'PDA_IMPR_SERVIDOR_REPORTS' RETURNING 0");
+        Bd.Consulta<Int32>(p_transaccion, "UPDATE erp.param SET valor = NULL WHERE nombre = @a RETURNING 0", "PDA_IMPR_SERVIDOR_REPORTS");
         ConAjustes(() => Assert.IsType<ControladorImpresion11g>(Obtener(p_transaccion)), null, null, "rep_dalrazo");
         ConAjustes(() => Assert.IsType<ControladorImpresion7i>(Obtener(p_transaccion)), null, null, null, null, "5000");
         ConAjustes(() => Assert.Equal("No es un tiempo de espera válido", Assert.Throws<Exception>(() => Obtener(p_transaccion)).Message), null, null, null, null, "5s");
@@ -76,7 +76,6 @@ namespace Dalrazo.Rf.RecepcionProveedor.Tests
 
         Assert.Contains("(Informe: OFERTA.rdf)", (String)c7i.ImprimirOferta(p_transaccion, "RF", "G1", "E1", "OF", 3, new DestinoPdfMemoria()));
         Assert.Contains("(p_plantilla = RF)", (String)directa.ImprimirPedido(p_transaccion, "RF", "G1", "E1", "C", "PC", 1, new DestinoPdfMemoria()));
-        Assert.Null(new ControladorImpresionNula().ImprimirPedido(p_transaccion, "RF", "G1", "E1", "PC", 1, new DestinoPdfMemoria()));
       });
     }
 

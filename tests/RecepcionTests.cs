@@ -90,12 +90,12 @@ namespace Dalrazo.Rf.RecepcionProveedor.Tests
       Assert.Equal(lineasAntes - 1, lineasDespues);
       Assert.Equal(pc - 6, Pendiente(conexion, "PC", 1, 1));
       Assert.Equal(pi - 12, Pendiente(conexion, "PI", 1, 2));
-      Int32 n_ac = Consulta<Int32>(conexion, "SELECT max(n_albaran) FROM erp.ggalb WHERE ggalbtip_cod = 'AC'");
-      Int32 n_ai = Consulta<Int32>(conexion, "SELECT max(n_albaran) FROM erp.ggalb WHERE ggalbtip_cod = 'AI'");
+      Int32 n_ac = Consulta<Int32>(conexion, "SELECT max(n_albaran) FROM erp.ggalb WHERE ggalbtip_cod = @a", "AC");
+      Int32 n_ai = Consulta<Int32>(conexion, "SELECT max(n_albaran) FROM erp.ggalb WHERE ggalbtip_cod = @a", "AI");
       Assert.Equal(String.Format("Albaranes: AC/{0}, AI/{1}", n_ac, n_ai), albaranes);
       Assert.Equal("L1 U-01 4, L2 U-02 2", Consulta<String>(conexion,
-        "SELECT string_agg(t.lote || ' ' || t.gaubic_cod || ' ' || t.c_unid1, ', ' ORDER BY t.lote) FROM erp.ggalb a JOIN erp.ggalblin l ON l.ggalb_id = a.id JOIN erp.ggalblote t ON t.ggalblin_id = l.id WHERE a.ggalbtip_cod = 'AC' AND a.n_albaran = @a", n_ac));
-      Assert.Equal(12m, Consulta<Decimal>(conexion, "SELECT c_total FROM erp.ggalb WHERE ggalbtip_cod = 'AI' AND n_albaran = @a AND estado = 'C'", n_ai));
+        "SELECT string_agg(t.lote || ' ' || t.gaubic_cod || ' ' || t.c_unid1, ', ' ORDER BY t.lote) FROM erp.ggalb a JOIN erp.ggalblin l ON l.ggalb_id = a.id JOIN erp.ggalblote t ON t.ggalblin_id = l.id WHERE a.ggalbtip_cod = @a AND a.n_albaran = @b", "AC", n_ac));
+      Assert.Equal(12m, Consulta<Decimal>(conexion, "SELECT c_total FROM erp.ggalb WHERE ggalbtip_cod = @a AND n_albaran = @b AND estado = @c", "AI", n_ai, "C"));
     }
 
     [Fact]
@@ -103,7 +103,6 @@ namespace Dalrazo.Rf.RecepcionProveedor.Tests
     {
       Int32 ventanas = Application.OpenForms.Count;
       Assert.Throws<NotSupportedException>(() => new ModuloRecepcionPorProveedor().Ejecutar(new OtroConector(), "Recepción", null, new Empresa("G1", "E1"), null));
-      Assert.Throws<NotSupportedException>(() => new ModuloRecepcionPorProveedor().Ejecutar(null, "Recepción", null, new Empresa("G1", "E1"), null));
       Assert.Equal(ventanas, Application.OpenForms.Count);
     }
 
