@@ -15,6 +15,14 @@ namespace Dalrazo.Rf.RecepcionProveedor.Tests
       Queue<Action<Form>> pasos = new Queue<Action<Form>>(p_pasos);
       Exception error = null;
       Int32 espera = 0;
+      // Records the failure and closes every window, so the program's own loop ends.
+      Action<Exception> fallar = p_error =>
+      {
+        error = p_error;
+        pasos.Clear();
+        for (Int32 i = Application.OpenForms.Count - 1; i >= 0; i--)
+          Application.OpenForms[i].Close();
+      };
       using (Timer reloj = new Timer { Interval = 300 })
       {
         reloj.Tick += (s, e) =>
@@ -26,11 +34,7 @@ namespace Dalrazo.Rf.RecepcionProveedor.Tests
           if (pasos.Count == 0)
           {
             if (++espera == 10)
-            {
-              error = new Exception("Quedó abierta la ventana \"" + ventana.Text + "\"");
-              for (Int32 i = Application.OpenForms.Count - 1; i >= 0; i--)
-                Application.OpenForms[i].Close();
-            }
+              fallar(new Exception("Quedó abierta la ventana \"" + ventana.Text + "\""));
             return;
           }
           Action<Form> paso = pasos.Dequeue();
@@ -43,10 +47,7 @@ namespace Dalrazo.Rf.RecepcionProveedor.Tests
             }
             catch (Exception excepcion)
             {
-              error = excepcion;
-              pasos.Clear();
-              for (Int32 i = Application.OpenForms.Count - 1; i >= 0; i--)
-                Application.OpenForms[i].Close();
+              fallar(excepcion);
             }
           }));
         };
