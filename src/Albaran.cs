@@ -64,9 +64,9 @@ namespace Dalrazo.Rf.RecepcionProveedor
 			String v_rowid_linea = null;
 			List<Albaran> v_albaranes = new List<Albaran>();
 			List<Pedido> v_pedidos = new List<Pedido>(p_pedidos);
-			// Orders reported as not yet deliverable are retried in later passes. Each pass resets
-			// the open delivery note, so the first order of a pass never joins a note from an
-			// earlier pass.
+			// Orders reported as not yet deliverable are retried in later passes, until a pass
+			// delivers none of them. Each pass resets the open delivery note, so the first order of
+			// a pass never joins a note from an earlier pass.
 			do
 			{
 				String v_ggalbtip_cod = null;
@@ -125,6 +125,9 @@ namespace Dalrazo.Rf.RecepcionProveedor
 					if (v_tipo_mensaje == "ERROR")
 						throw new Exception(v_mensaje);
 				}
+				// Ninguno entregado en esta pasada: la siguiente repetiría lo mismo.
+				if (v_pedidos.Count == v_pendientes.Length)
+					throw new Exception(v_mensaje);
 			}
 			while (v_pedidos.Any());
 			return v_albaranes;

@@ -101,7 +101,7 @@ namespace Dalrazo.Rf.RecepcionProveedor
     public Boolean PuedeConfirmar
     {
       // True once any line has a nonzero prepared quantity.
-      get{return lineas.Any(p_linea => p_linea.C_PREPARADA != 0);}
+      get{return Lineas.Any(p_linea => p_linea.C_PREPARADA != 0);}
     }
 
 

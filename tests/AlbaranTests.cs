@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Linq;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Dalrazo.Rf.RecepcionProveedor.Tests
@@ -54,6 +55,14 @@ namespace Dalrazo.Rf.RecepcionProveedor.Tests
       {
         error = Assert.Throws<Exception>(() => Albaran.Generar(p_transaccion, "G1", "E1", new[] { Pedido("PC", 4, 1, 1) }).ToArray());
         Assert.Equal("El pedido PC/4 no es un pedido de compra abierto de la empresa E1", error.Message);
+      });
+      Bd.EnTransaccion(p_transaccion =>
+      {
+        // An order that every pass reports not yet deliverable ends the run with the check's message.
+        Bd.Consulta<Int32>(p_transaccion, "WITH t AS (INSERT INTO erp.ggpedtip VALUES (@a, @b, @c, @d, NULL)) INSERT INTO erp.ggped (empgrupo_cod, emp_cod, tip_vc, ggpedtip_cod, n_pedido, ggclipr_cod) VALUES (@a, @b, @c, @d, 1, 100) RETURNING 0", "G1", "E1", "C", "PX");
+        Task<Exception> generacion = Task.Run(() => Record.Exception(() => Albaran.Generar(p_transaccion, "G1", "E1", new[] { Pedido("PC", 2, 1, 1), Pedido("PX", 1, 1, 1) }).ToArray()));
+        Assert.True(generacion.Wait(20000), "Albaran.Generar no terminó");
+        Assert.Equal("El tipo de pedido PX no tiene tipo de albarán", generacion.Result.Message);
       });
     }
   }

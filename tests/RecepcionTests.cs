@@ -115,6 +115,7 @@ namespace Dalrazo.Rf.RecepcionProveedor.Tests
     {
       Recepcion recepcion = new Recepcion(Bd.Conectar(), "G1", "E1");
       recepcion.GGCLIPR_COD = 200;
+      Assert.False(recepcion.PuedeConfirmar);
       Assert.Equal("Conservas del Sur S.A.", recepcion.GGCLIPR_NOMBRE);
       Assert.Equal(new[] { "PC/3/1 7" }, recepcion.Lineas.Select(p_linea => String.Format("{0}/{1}/{2} {3}", p_linea.GGPEDTIP_COD, p_linea.N_PEDIDO, p_linea.N_LIN, p_linea.C_PENDIENTE)));
       recepcion.GGCLIPR_COD = 100;

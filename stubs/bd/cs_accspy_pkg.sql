@@ -19,7 +19,8 @@ $$;
 
 -- Da el albarán en el que se entrega el pedido. La lista de parámetros trae el albarán en curso
 -- (P_GGALBTIP_COD, P_N_ALBARAN): sin él se abre uno nuevo del tipo de albarán del tipo de pedido;
--- del mismo tipo, se sigue en él; de otro tipo, NO_ENTREGADO y el albarán en curso no cambia.
+-- del mismo tipo, se sigue en él; de otro tipo, NO_ENTREGADO y el albarán en curso no cambia. Un
+-- tipo de pedido sin tipo de albarán es siempre NO_ENTREGADO.
 CREATE FUNCTION cs_accspy_pkg.inicia_entrega(p_empgrupo_cod text, p_emp_cod text, p_tip_vc text, p_ggpedtip_cod text, p_n_pedido numeric,
   p_accion text, p_id_lisparam numeric,
   OUT p_tipo_mensaje text, OUT p_mensaje text, OUT p_rowid text, OUT p_ggalbtip_cod text, OUT p_n_albaran numeric)
@@ -41,6 +42,11 @@ BEGIN
   p_rowid := v_pedido.id::text;
   SELECT t.ggalbtip_cod INTO v_ggalbtip_cod FROM erp.ggpedtip t
   WHERE t.empgrupo_cod = p_empgrupo_cod AND t.emp_cod = p_emp_cod AND t.tip_vc = p_tip_vc AND t.ggpedtip_cod = p_ggpedtip_cod;
+  IF v_ggalbtip_cod IS NULL THEN
+    p_tipo_mensaje := 'NO_ENTREGADO';
+    p_mensaje := format('El tipo de pedido %s no tiene tipo de albarán', p_ggpedtip_cod);
+    RETURN;
+  END IF;
   SELECT valor_car INTO v_ggalbtip_cod_ant FROM erp.lisparam WHERE id = p_id_lisparam AND nombre = 'P_GGALBTIP_COD';
   SELECT valor_num INTO v_n_albaran_ant FROM erp.lisparam WHERE id = p_id_lisparam AND nombre = 'P_N_ALBARAN';
 

@@ -61,7 +61,7 @@ INSERT INTO erp.ggalbtip VALUES ('G1', 'E1', 'C', 'AC', 1000), ('G1', 'E1', 'C',
 
 CREATE TABLE erp.ggpedtip (
   empgrupo_cod text, emp_cod text, tip_vc text, ggpedtip_cod text,
-  ggalbtip_cod text NOT NULL,
+  ggalbtip_cod text,
   PRIMARY KEY (empgrupo_cod, emp_cod, tip_vc, ggpedtip_cod)
 );
 INSERT INTO erp.ggpedtip VALUES ('G1', 'E1', 'C', 'PC', 'AC'), ('G1', 'E1', 'C', 'PI', 'AI');
