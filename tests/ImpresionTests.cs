@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading.Tasks;
 using Dalrazo.Rf.RecepcionProveedor.Impresion;
 using Xunit;
 
@@ -74,9 +77,36 @@ namespace Dalrazo.Rf.RecepcionProveedor.Tests
         Assert.Contains("FACVENTA.rdf", (String)c7i.ImprimirFactura(p_transaccion, "RF", "G1", "E1", "V", "FV", 7, new DestinoImpresora(Path.GetFileName(cola))));
         Assert.Contains("(p_n_factura_des = 7)", File.ReadAllText(Directory.GetFiles(cola).Single()));
 
-        Assert.Contains("(Informe: OFERTA.rdf)", (String)c7i.ImprimirOferta(p_transaccion, "RF", "G1", "E1", "OF", 3, new DestinoPdfMemoria()));
-        Assert.Contains("(p_plantilla = RF)", (String)directa.ImprimirPedido(p_transaccion, "RF", "G1", "E1", "C", "PC", 1, new DestinoPdfMemoria()));
+        Assert.Contains("(Informe: OFECOMPRA.rdf)", (String)c7i.ImprimirOferta(p_transaccion, "RF", "G1", "E1", "C", "OF", 3, new DestinoPdfMemoria()));
+        pdf = (String)directa.ImprimirPedido(p_transaccion, "RF", "G1", "E1", "C", "PC", 1, new DestinoPdfMemoria());
+        Assert.Contains("(p_plantilla = RF)", pdf);
+        // The PDF's binary comment line comes back byte for byte.
+        Assert.StartsWith("%PDF-1.4\n%\u00e2\u00e3\u00cf\u00d3\n", pdf);
+
+        // The database user and password go in the request's body, not in its address.
+        foreach (Func<Int32, IControladorImpresion> controlador in new Func<Int32, IControladorImpresion>[] {
+          p_puerto => new ControladorImpresion11g("127.0.0.1", p_puerto, "rep_dalrazo", "dalrazo", "dalrazo", Bd.Datos),
+          p_puerto => new ControladorImpresion11gDirecta("127.0.0.1", p_puerto, "rep_dalrazo", "dalrazo", "dalrazo", Bd.Datos) })
+          Assert.StartsWith("/reports/rwservlet report=PEDCOMPRA.rdf&userid=dalrazo/dalrazo@", Peticion(p_puerto => controlador(p_puerto).ImprimirPedido(p_transaccion, "RF", "G1", "E1", "C", "PC", 1, new DestinoPdfMemoria())));
       });
+    }
+
+    // The address and body of the request that the report server receives; it answers a PDF.
+    private static String Peticion(Func<Int32, Object> p_imprimir)
+    {
+      using (HttpListener servidor = new HttpListener())
+      {
+        servidor.Prefixes.Add("http://127.0.0.1:58891/");
+        servidor.Start();
+        Task<HttpListenerContext> peticion = servidor.GetContextAsync();
+        Task<Object> impresion = Task.Run(() => p_imprimir(58891));
+        Assert.True(peticion.Wait(20000), "No llegó la petición");
+        String cuerpo = new StreamReader(peticion.Result.Request.InputStream).ReadToEnd();
+        peticion.Result.Response.ContentType = "application/pdf";
+        peticion.Result.Response.Close(Encoding.ASCII.GetBytes("%PDF-1.4"), false);
+        impresion.Wait();
+        return peticion.Result.Request.RawUrl + " " + cuerpo;
+      }
     }
 
     private class DestinoCorreo : IDestinoImpresion

@@ -91,14 +91,15 @@ namespace Dalrazo.Rf.RecepcionProveedor.Impresion
 
             String resultado, tipoContenido;
 
+            // The query, with the database user and password, goes in the request's body, not in its address.
             try
             {
                 Cs_util_pkg.LLAMADA_URL(
                     p_transaccion,
                     servidorDalrazo,
                     puerto,
-                    url,
-                    null,
+                    url.Substring(0, url.IndexOf('?')),
+                    url.Substring(url.IndexOf('?') + 1),
                     out resultado,
                     out tipoContenido);
             }

@@ -92,13 +92,14 @@ namespace Dalrazo.Rf.RecepcionProveedor.Impresion
 
             try
             {
-                var url2 = String.Format("http://{0}:{1}{2}", servidorDalrazo, puerto, url);
+                // The query, with the database user and password, goes in the request's body, not in its address.
+                var url2 = String.Format("http://{0}:{1}{2}", servidorDalrazo, puerto, url.Substring(0, url.IndexOf('?')));
                 return p_destino.ProcesarResultado(
                     Invoca(
-                        "GET",
+                        "POST",
                         url2,
                         null,
-                        null,
+                        url.Substring(url.IndexOf('?') + 1),
                         null,
                         p_resultado => p_resultado,
                         servidorDalrazo,
@@ -180,7 +181,8 @@ namespace Dalrazo.Rf.RecepcionProveedor.Impresion
                     var content_types = content_type.Split(';');
                     tipo_contenido = content_types[0];
                 }
-                using (var stream = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
+                // A PDF is binary: Latin-1 keeps each of its bytes as one character.
+                using (var stream = new StreamReader(response.GetResponseStream(), tipo_contenido == "application/pdf" ? Encoding.GetEncoding(28591) : Encoding.UTF8))
                 {
                     var resultado = stream.ReadToEnd();
                     if (tipo_contenido != null && tipo_contenido == "application/pdf")

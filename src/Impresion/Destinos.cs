@@ -52,7 +52,7 @@ namespace Dalrazo.Rf.RecepcionProveedor.Impresion
     }
 
     /// <summary>
-    /// A PDF the report server sends back; the result is the document received.
+    /// A PDF the report server sends back; the result is the document received, one character per byte.
     /// </summary>
     [Serializable]
     public class DestinoPdfMemoria : IDestinoImpresion

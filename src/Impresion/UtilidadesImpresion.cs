@@ -303,7 +303,7 @@ namespace Dalrazo.Rf.RecepcionProveedor.Impresion
                     "OFERTAS",
                     p_ggofetip_cod,
                     p_opcion,
-                    "V",
+                    p_tip_vc,
                     null,
                     null);
             }

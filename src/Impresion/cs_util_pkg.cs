@@ -13,7 +13,7 @@ namespace Dalrazo.Rf.RecepcionProveedor.Impresion
     public delegate void __LLAMADA_URL(IDbTransaction p_transaccion, [VARCHAR2(255)] String p_servidor, [NUMBER(5)] Int32? p_puerto, [VARCHAR2(4000)] String p_url, [VARCHAR2(4000)] String p_datos, [VARCHAR2] out String p_resultado, [VARCHAR2(255)] out String p_tipo_contenido);
 
     /// <summary>
-    /// Hace la petición HTTP GET desde la base de datos y devuelve el cuerpo y el tipo de contenido de la respuesta.
+    /// Hace la petición HTTP desde la base de datos (POST con p_datos como cuerpo si se dan) y devuelve el cuerpo y el tipo de contenido de la respuesta.
     /// </summary>
     public static void LLAMADA_URL(IDbTransaction p_transaccion, String p_servidor, Int32? p_puerto, String p_url, String p_datos, out String p_resultado, out String p_tipo_contenido)
     {

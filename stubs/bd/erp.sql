@@ -162,5 +162,6 @@ INSERT INTO erp.ggautdoc VALUES
   ('G1', 'E1', 'FACTURAS', 'FV', 'RF', 'V', 'FACVENTA.rdf'),
   ('G1', 'E1', 'FACTURAS', 'FV', 'RF', 'C', 'FACCOMPRA.rdf'),
   ('G1', 'E1', 'OFERTAS', 'OF', 'RF', 'V', 'OFERTA.rdf'),
+  ('G1', 'E1', 'OFERTAS', 'OF', 'RF', 'C', 'OFECOMPRA.rdf'),
   ('G1', 'E1', 'PEDIDOS', 'PC', 'RF', NULL, 'PEDCOMPRA.rdf'),
   ('G1', 'E1', 'PEDIDOS', 'PI', 'RF', NULL, '');

@@ -1,11 +1,12 @@
 #!/usr/bin/env python3
 """Stand-in for Oracle Reports: the servlet /reports/rwservlet and the command-line runtime
-rwrun. It renders no report layout: it writes a plain one-page ASCII PDF listing the report and
-its parameters, and honours destype: cache answers the PDF (application/pdf), file writes it to
+rwrun. It renders no report layout: it writes a plain one-page PDF (ASCII text after the usual
+binary comment line) listing the report and its parameters, and honours destype: cache answers the PDF (application/pdf), file writes it to
 desname, printer writes it to a spool folder named for desname (REPORTS_SPOOL, by default
 /tmp/reports-spool); both answer text/html. A missing report is an error.
 
   reports.py servlet PORT        serves http://127.0.0.1:PORT/reports/rwservlet?key=value&...
+                                 (GET, or POST with the key=value&... in the body)
   reports.py rwrun key=value...  prints the answer; an error goes to stderr with exit code 1
 """
 import os
@@ -23,7 +24,7 @@ def pdf(lineas):
                '<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Resources << /Font << /F1 4 0 R >> >> /Contents 5 0 R >>',
                '<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>',
                '<< /Length %d >>\nstream\n%s\nendstream' % (len(contenido), contenido)]
-    salida, posiciones = '%PDF-1.4\n', []
+    salida, posiciones = '%PDF-1.4\n%\xe2\xe3\xcf\xd3\n', []
     for numero, objeto in enumerate(objetos, 1):
         posiciones.append(len(salida))
         salida += '%d 0 obj\n%s\nendobj\n' % (numero, objeto)
@@ -51,18 +52,21 @@ def informe(parametros):
         ruta = os.path.join(carpeta, '%s-%d.pdf' % (os.path.basename(report), time.time_ns()))
     else:
         raise ValueError('REP-0004: destype %s no soportado' % destino)
-    with open(ruta, 'w', encoding='ascii') as fichero:
+    with open(ruta, 'w', encoding='latin-1') as fichero:
         fichero.write(documento)
     return 'text/html', '<html><body>Informe %s terminado: %s</body></html>' % (report, ruta)
 
 
 class Servlet(BaseHTTPRequestHandler):
-    def do_GET(self):
+    def do_POST(self):
+        self.do_GET(self.rfile.read(int(self.headers.get('Content-Length', 0))).decode('latin-1'))
+
+    def do_GET(self, consulta=None):
         url = urllib.parse.urlsplit(self.path)
         try:
             if url.path != '/reports/rwservlet':
                 raise LookupError('No existe ' + url.path)
-            estado, (tipo, cuerpo) = 200, informe(urllib.parse.parse_qsl(url.query, keep_blank_values=True))
+            estado, (tipo, cuerpo) = 200, informe(urllib.parse.parse_qsl(url.query if consulta is None else consulta, keep_blank_values=True))
         except Exception as error:
             estado, tipo, cuerpo = 404 if isinstance(error, LookupError) else 400, 'text/html', '<html><body>%s</body></html>' % error
         datos = cuerpo.encode('latin-1', 'replace')
