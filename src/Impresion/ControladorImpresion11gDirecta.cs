@@ -61,16 +61,16 @@ namespace Dalrazo.Rf.RecepcionProveedor.Impresion
 
             var parametros = p_parametros
                 .Select(p => String.Format("{0}={1}", p.Key, CodificarUrl(p.Value)))
-                .Aggregate((a, b) => a + "&" + b);
+                .DefaultIfEmpty("").Aggregate((a, b) => a + "&" + b);
 
             var parametrosDestino = p_destino
                 .Parametros
                 .Select(p => String.Format("{0}={1}", p.Key, CodificarUrl(p.Value)))
-                .Aggregate((a, b) => a + "&" + b);
+                .DefaultIfEmpty("").Aggregate((a, b) => a + "&" + b);
 
             var urlTraza = String.Format(
                 url,
-                p_plantilla,
+                CodificarUrl(p_plantilla),
                 usuario,
                 "****",
                 bd,
@@ -80,9 +80,9 @@ namespace Dalrazo.Rf.RecepcionProveedor.Impresion
 
             url = String.Format(
                 url,
-                p_plantilla,
+                CodificarUrl(p_plantilla),
                 usuario,
-                password,
+                CodificarUrl(password),
                 bd,
                 servidorReports,
                 parametros,
