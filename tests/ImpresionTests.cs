@@ -84,22 +84,23 @@ namespace Dalrazo.Rf.RecepcionProveedor.Tests
         Assert.StartsWith("%PDF-1.4\n%\u00e2\u00e3\u00cf\u00d3\n", pdf);
 
         // The database user and password go in the request's body, not in its address.
-        foreach (Func<Int32, IControladorImpresion> controlador in new Func<Int32, IControladorImpresion>[] {
-          p_puerto => new ControladorImpresion11g("127.0.0.1", p_puerto, "rep_dalrazo", "dalrazo", "dalrazo", Bd.Datos),
-          p_puerto => new ControladorImpresion11gDirecta("127.0.0.1", p_puerto, "rep_dalrazo", "dalrazo", "dalrazo", Bd.Datos) })
-          Assert.StartsWith("/reports/rwservlet report=PEDCOMPRA.rdf&userid=dalrazo/dalrazo@", Peticion(p_puerto => controlador(p_puerto).ImprimirPedido(p_transaccion, "RF", "G1", "E1", "C", "PC", 1, new DestinoPdfMemoria())));
+        foreach (IControladorImpresion controlador in new IControladorImpresion[] {
+          new ControladorImpresion11g("127.0.0.1", 58891, "rep_dalrazo", "dalrazo", "dalrazo", Bd.Datos),
+          new ControladorImpresion11gDirecta("127.0.0.1", 58891, "rep_dalrazo", "dalrazo", "dalrazo", Bd.Datos) })
+          Assert.StartsWith("/reports/rwservlet report=PEDCOMPRA.rdf&userid=dalrazo/dalrazo@", Peticion(() => controlador.ImprimirPedido(p_transaccion, "RF", "G1", "E1", "C", "PC", 1, new DestinoPdfMemoria())));
       });
     }
 
-    // The address and body of the request that the report server receives; it answers a PDF.
-    private static String Peticion(Func<Int32, Object> p_imprimir)
+    // The address and body of the request that the report server on 127.0.0.1:58891 receives; it
+    // answers a PDF.
+    private static String Peticion(Func<Object> p_imprimir)
     {
       using (HttpListener servidor = new HttpListener())
       {
         servidor.Prefixes.Add("http://127.0.0.1:58891/");
         servidor.Start();
         Task<HttpListenerContext> peticion = servidor.GetContextAsync();
-        Task<Object> impresion = Task.Run(() => p_imprimir(58891));
+        Task<Object> impresion = Task.Run(p_imprimir);
         Assert.True(peticion.Wait(20000), "No llegó la petición");
         String cuerpo = new StreamReader(peticion.Result.Request.InputStream).ReadToEnd();
         peticion.Result.Response.ContentType = "application/pdf";

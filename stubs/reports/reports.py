@@ -1,9 +1,10 @@
 #!/usr/bin/env python3
 """Stand-in for Oracle Reports: the servlet /reports/rwservlet and the command-line runtime
 rwrun. It renders no report layout: it writes a plain one-page PDF (ASCII text after the usual
-binary comment line) listing the report and its parameters, and honours destype: cache answers the PDF (application/pdf), file writes it to
-desname, printer writes it to a spool folder named for desname (REPORTS_SPOOL, by default
-/tmp/reports-spool); both answer text/html. A missing report is an error.
+binary comment line) listing the report and its parameters, and honours destype: cache answers
+the PDF (application/pdf), file writes it to desname, printer writes it to a spool folder named
+for desname (REPORTS_SPOOL, by default /tmp/reports-spool); both answer text/html. A missing
+report is an error.
 
   reports.py servlet PORT        serves http://127.0.0.1:PORT/reports/rwservlet?key=value&...
                                  (GET, or POST with the key=value&... in the body)
