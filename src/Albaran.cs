@@ -4,7 +4,6 @@ using System.Linq;
 using Dalrazo.Rf.RecepcionProveedor.Bd;
 using System.Data;
 using Dalrazo;
-using ListaParametros = Dalrazo.ListaParametros;
 
 namespace Dalrazo.Rf.RecepcionProveedor
 {

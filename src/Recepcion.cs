@@ -5,8 +5,6 @@ using System.Linq;
 
 using Dalrazo.Rf.RecepcionProveedor.Bd;
 
-using _accspy_pkg = Dalrazo.Rf.RecepcionProveedor.Bd.Cs_accspy_pkg;
-
 
 
 namespace Dalrazo.Rf.RecepcionProveedor
@@ -79,7 +77,7 @@ namespace Dalrazo.Rf.RecepcionProveedor
           if (ggclipr_cod != null)
             lineas = new BindingList<Linea>(ProgresoTarea.Ejecutar(
                   "Cargando líneas pendientes...",
-                  t => UtilidadesBd.Ejecutar(conexion, p_transaccion => _accspy_pkg.DAME_LINEAS_PDTES_GGCLIPR(p_transaccion, empgrupo_cod, emp_cod, "C", ggclipr_cod).ToArray()))
+                  t => UtilidadesBd.Ejecutar(conexion, p_transaccion => Cs_accspy_pkg.DAME_LINEAS_PDTES_GGCLIPR(p_transaccion, empgrupo_cod, emp_cod, "C", ggclipr_cod).ToArray()))
                 .Select(p_registro => new Linea(conexion, empgrupo_cod, emp_cod, p_registro.GGPEDTIP_COD, p_registro.N_PEDIDO.Value, p_registro.N_LIN.Value, p_registro.GAART_COD, p_registro.GAART_DESCRIP, p_registro.GAALMNOM_COD, p_registro.C_PENDIENTE.Value))
                 .ToArray());
           else
