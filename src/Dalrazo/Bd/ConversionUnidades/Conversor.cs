@@ -192,8 +192,8 @@ namespace Dalrazo.Bd.ConversionUnidades
 			/// <returns>Cantidad convertida a la unidad visual</returns>
 			public Decimal? ConvertirAVisual(String p_gaart_cod, TipoUnidadArticulo p_tipoUnidadArticulo, Decimal? p_cantidad)
 			{
-				String v_gaunidiT1, v_gaunidiT2, v_gaunitip_pre, v_gaunitip_uni1, v_gaunitip_segundaVisua, v_gaunitip_primeraVisua;
-				Cs_accspy_pkg.DAME_ARTICULO_PRESEN(transaccion, empgrupo_cod, p_gaart_cod, out v_gaunidiT1, out v_gaunidiT2, out v_gaunitip_pre, out v_gaunitip_uni1, out v_gaunitip_segundaVisua, out v_gaunitip_primeraVisua);
+				String v_gaunidit1, v_gaunidit2, v_gaunitip_pre, v_gaunitip_uni1, v_gaunitip_segunda_visual, v_gaunitip_primera_visual;
+				Cs_accspy_pkg.DAME_ARTICULO_PRESEN(transaccion, empgrupo_cod, p_gaart_cod, out v_gaunidit1, out v_gaunidit2, out v_gaunitip_pre, out v_gaunitip_uni1, out v_gaunitip_segunda_visual, out v_gaunitip_primera_visual);
 				// mirar el tipo de unidad de origen: PRIMERASO SGUNDA
 				String v_gaunitip_origen;
 				// The source for the second unit is DAME_ARTICULO_PRESEN's second presentation
@@ -201,7 +201,7 @@ namespace Dalrazo.Bd.ConversionUnidades
 				if (p_tipoUnidadArticulo == TipoUnidadArticulo.PrimeraUnidad)
 					v_gaunitip_origen = v_gaunitip_uni1;
 				else
-					v_gaunitip_origen = v_gaunitip_segundaVisua;
+					v_gaunitip_origen = v_gaunitip_segunda_visual;
 				// mirar el tipo de unidad visual  PRIMERA O PEESEN
 				String v_gaunitip_destino;
 				// PRESEN mode takes the display unit from DAME_ARTICULO_PRESEN's first
@@ -209,7 +209,7 @@ namespace Dalrazo.Bd.ConversionUnidades
 				if (paramSGA_GAUNITIP_VISUAL == "UNI1")
 					v_gaunitip_destino = v_gaunitip_uni1;
 				else
-					v_gaunitip_destino = v_gaunitip_primeraVisua;
+					v_gaunitip_destino = v_gaunitip_primera_visual;
 				// si son iguales entonces cant = cantidad
 				if (v_gaunitip_origen == v_gaunitip_destino)
 					return p_cantidad;
@@ -230,13 +230,13 @@ namespace Dalrazo.Bd.ConversionUnidades
 			/// <returns>Cantidad convertida.</returns>
 			public Decimal? ConvertirVisual(String p_gaart_cod, String p_gaunitip_cod, Decimal? p_cantidadVisual)
 			{
-				String v_gaunidiT1, v_gaunidiT2, v_gaunitip_pre, v_gaunitip_uni1, v_gaunitip_segundaVisua, v_gaunitip_primeraVisua;
-				Cs_accspy_pkg.DAME_ARTICULO_PRESEN(transaccion, empgrupo_cod, p_gaart_cod, out v_gaunidiT1, out v_gaunidiT2, out v_gaunitip_pre, out v_gaunitip_uni1, out v_gaunitip_segundaVisua, out v_gaunitip_primeraVisua);
+				String v_gaunidit1, v_gaunidit2, v_gaunitip_pre, v_gaunitip_uni1, v_gaunitip_segunda_visual, v_gaunitip_primera_visual;
+				Cs_accspy_pkg.DAME_ARTICULO_PRESEN(transaccion, empgrupo_cod, p_gaart_cod, out v_gaunidit1, out v_gaunidit2, out v_gaunitip_pre, out v_gaunitip_uni1, out v_gaunitip_segunda_visual, out v_gaunitip_primera_visual);
 				String v_gaunitip_destino;
 				if (paramSGA_GAUNITIP_VISUAL == "UNI1")
 					v_gaunitip_destino = v_gaunitip_uni1;
 				else
-					v_gaunitip_destino = v_gaunitip_primeraVisua;
+					v_gaunitip_destino = v_gaunitip_primera_visual;
 				// si no son la misam la unidad y no es de tipo nulo hacemos el cambio , si no son la misma pero es nulo la unidad no podemos hacer el cambio no podemos hacer nada ni siquiera convertirlo
 				if (p_gaunitip_cod != v_gaunitip_destino && !String.IsNullOrEmpty(p_gaunitip_cod) && !String.IsNullOrEmpty(v_gaunitip_destino))
 				{
@@ -258,13 +258,13 @@ namespace Dalrazo.Bd.ConversionUnidades
 			/// <returns>Cantidad convertida.</returns>
 			public Decimal? ConvertirAVisual(String p_gaart_cod, String p_gaunitip_cod, Decimal? p_cantidad)
 			{
-				String v_gaunidiT1, v_gaunidiT2, v_gaunitip_pre, v_gaunitip_uni1, v_gaunitip_segundaVisua, v_gaunitip_primeraVisua;
-				Cs_accspy_pkg.DAME_ARTICULO_PRESEN(transaccion, empgrupo_cod, p_gaart_cod, out v_gaunidiT1, out v_gaunidiT2, out v_gaunitip_pre, out v_gaunitip_uni1, out v_gaunitip_segundaVisua, out v_gaunitip_primeraVisua);
+				String v_gaunidit1, v_gaunidit2, v_gaunitip_pre, v_gaunitip_uni1, v_gaunitip_segunda_visual, v_gaunitip_primera_visual;
+				Cs_accspy_pkg.DAME_ARTICULO_PRESEN(transaccion, empgrupo_cod, p_gaart_cod, out v_gaunidit1, out v_gaunidit2, out v_gaunitip_pre, out v_gaunitip_uni1, out v_gaunitip_segunda_visual, out v_gaunitip_primera_visual);
 				String v_gaunitip_destino;
 				if (paramSGA_GAUNITIP_VISUAL == "UNI1")
 					v_gaunitip_destino = v_gaunitip_uni1;
 				else
-					v_gaunitip_destino = v_gaunitip_primeraVisua;
+					v_gaunitip_destino = v_gaunitip_primera_visual;
 				// si no son la misam la unidad y no es de tipo nulo hacemos el cambio , si no son la misma pero es nulo la unidad no podemos hacer el cambio no podemos hacer nada ni siquiera convertirlo
 				if (p_gaunitip_cod != v_gaunitip_destino && !String.IsNullOrEmpty(p_gaunitip_cod) && !String.IsNullOrEmpty(v_gaunitip_destino))
 				{
