@@ -124,11 +124,9 @@ namespace Dalrazo.Bd.ConversionUnidades
 					return p_cantidadVisual;
 				else
 				{
-					Decimal? v_cantidad;
 					// The display unit is passed first and the stored unit third; ConvertirAVisual
 					// swaps them. Every conversion uses the current date and time.
-					v_cantidad = Global.GAUNITIP_C_CONVER_GAART(transaccion, empgrupo_cod, gaart_cod, DateTime.Now, gaunitip_des, null, gaunitip_ori, p_cantidadVisual);
-					return v_cantidad;
+					return Global.GAUNITIP_C_CONVER_GAART(transaccion, empgrupo_cod, gaart_cod, DateTime.Now, gaunitip_des, null, gaunitip_ori, p_cantidadVisual);
 				}
 			}
 			/// <summary>
@@ -142,9 +140,7 @@ namespace Dalrazo.Bd.ConversionUnidades
 					return p_cantidad;
 				else
 				{
-					Decimal? v_cantidad;
-					v_cantidad = Global.GAUNITIP_C_CONVER_GAART(transaccion, empgrupo_cod, gaart_cod, DateTime.Now, gaunitip_ori, null, gaunitip_des, p_cantidad);
-					return v_cantidad;
+					return Global.GAUNITIP_C_CONVER_GAART(transaccion, empgrupo_cod, gaart_cod, DateTime.Now, gaunitip_ori, null, gaunitip_des, p_cantidad);
 				}
 			}
 		}
@@ -216,9 +212,7 @@ namespace Dalrazo.Bd.ConversionUnidades
 				// si son distintas efectuamos el cambio
 				else
 				{
-					Decimal? v_cantidad;
-					v_cantidad = Global.GAUNITIP_C_CONVER_GAART(transaccion, empgrupo_cod, p_gaart_cod, DateTime.Now, v_gaunitip_origen, null, v_gaunitip_destino, p_cantidad);
-					return v_cantidad;
+					return Global.GAUNITIP_C_CONVER_GAART(transaccion, empgrupo_cod, p_gaart_cod, DateTime.Now, v_gaunitip_origen, null, v_gaunitip_destino, p_cantidad);
 				}
 			}
 			/// <summary>
@@ -240,11 +234,9 @@ namespace Dalrazo.Bd.ConversionUnidades
 				// si no son la misam la unidad y no es de tipo nulo hacemos el cambio , si no son la misma pero es nulo la unidad no podemos hacer el cambio no podemos hacer nada ni siquiera convertirlo
 				if (p_gaunitip_cod != v_gaunitip_destino && !String.IsNullOrEmpty(p_gaunitip_cod) && !String.IsNullOrEmpty(v_gaunitip_destino))
 				{
-					Decimal? v_cantidad;
 					// Here the display unit is passed as source and p_gaunitip_cod as target, the
 					// reverse of ConvertirAVisual.
-					v_cantidad = Global.GAUNITIP_C_CONVER_GAART(transaccion, empgrupo_cod, p_gaart_cod, DateTime.Now, v_gaunitip_destino, null, p_gaunitip_cod, p_cantidadVisual);
-					return v_cantidad;
+					return Global.GAUNITIP_C_CONVER_GAART(transaccion, empgrupo_cod, p_gaart_cod, DateTime.Now, v_gaunitip_destino, null, p_gaunitip_cod, p_cantidadVisual);
 				}
 				else
 					return p_cantidadVisual;
@@ -268,9 +260,7 @@ namespace Dalrazo.Bd.ConversionUnidades
 				// si no son la misam la unidad y no es de tipo nulo hacemos el cambio , si no son la misma pero es nulo la unidad no podemos hacer el cambio no podemos hacer nada ni siquiera convertirlo
 				if (p_gaunitip_cod != v_gaunitip_destino && !String.IsNullOrEmpty(p_gaunitip_cod) && !String.IsNullOrEmpty(v_gaunitip_destino))
 				{
-					Decimal? v_cantidad;
-					v_cantidad = Global.GAUNITIP_C_CONVER_GAART(transaccion, empgrupo_cod, p_gaart_cod, DateTime.Now, p_gaunitip_cod, null, v_gaunitip_destino, p_cantidad);
-					return v_cantidad;
+					return Global.GAUNITIP_C_CONVER_GAART(transaccion, empgrupo_cod, p_gaart_cod, DateTime.Now, p_gaunitip_cod, null, v_gaunitip_destino, p_cantidad);
 				}
 				else
 					return p_cantidad;
