@@ -49,16 +49,16 @@ namespace Dalrazo.Rf.RecepcionProveedor.Impresion
             }
             else
             {
-                Int32 puertoRelacional;
+                Int32 puertoNumerico;
 
-                if (Int32.TryParse(puerto, out puertoRelacional))
+                if (Int32.TryParse(puerto, out puertoNumerico))
                 {
                     var modo11g = ConfigurationManager.AppSettings["impresion11g"];
 
                     if (String.Equals(modo11g, "DIRECTA", StringComparison.OrdinalIgnoreCase))
                         return new ControladorImpresion11gDirecta(
                             servidorDalrazo,
-                            puertoRelacional,
+                            puertoNumerico,
                             servidorReports,
                             p_usuario,
                             p_password,
@@ -66,7 +66,7 @@ namespace Dalrazo.Rf.RecepcionProveedor.Impresion
                     else
                         return new ControladorImpresion11g(
                             servidorDalrazo,
-                            puertoRelacional,
+                            puertoNumerico,
                             servidorReports,
                             p_usuario,
                             p_password,
