@@ -93,11 +93,11 @@ namespace Dalrazo.Rf.RecepcionProveedor.Impresion
             try
             {
                 // The query, with the database user and password, goes in the request's body, not in its address.
-                var url2 = String.Format("http://{0}:{1}{2}", servidorDalrazo, puerto, url.Substring(0, url.IndexOf('?')));
+                var urlServlet = String.Format("http://{0}:{1}{2}", servidorDalrazo, puerto, url.Substring(0, url.IndexOf('?')));
                 return p_destino.ProcesarResultado(
                     Invoca(
                         "POST",
-                        url2,
+                        urlServlet,
                         null,
                         url.Substring(url.IndexOf('?') + 1),
                         null,
