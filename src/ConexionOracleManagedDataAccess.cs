@@ -52,8 +52,7 @@ namespace Dalrazo.Rf.RecepcionProveedor
 
       // p_cadenaConexion is a format template: {0} user, {1} password, {2} database. Example:
       // "User Id={0};Password={1};Data Source={2}".
-      String s_cs = String.Format(p_cadenaConexion, p_usuario, p_password, p_bd);
-      return Conectar(s_cs, p_error);
+      return Conectar(String.Format(p_cadenaConexion, p_usuario, p_password, p_bd), p_error);
     }
 
 

@@ -160,8 +160,7 @@ namespace Dalrazo.Rf.RecepcionProveedor.Impresion
 
             if (!String.IsNullOrEmpty(p_datos))
             {
-                var count = Encoding.UTF8.GetByteCount(p_datos);
-                request.ContentLength = count;
+                request.ContentLength = Encoding.UTF8.GetByteCount(p_datos);
 
                 using (var streamWriter = new StreamWriter(request.GetRequestStream()))
                 {
@@ -178,11 +177,10 @@ namespace Dalrazo.Rf.RecepcionProveedor.Impresion
 
                 if (content_type != null)
                 {
-                    var content_types = content_type.Split(';');
-                    tipo_contenido = content_types[0];
+                    tipo_contenido = content_type.Split(';')[0];
                 }
                 // A PDF is binary: Latin-1 keeps each of its bytes as one character.
-                using (var stream = new StreamReader(response.GetResponseStream(), tipo_contenido == "application/pdf" ? Encoding.GetEncoding(28591) : Encoding.UTF8))
+                using (var stream = new StreamReader(response.GetResponseStream(), tipo_contenido == "application/pdf" ? Encoding.GetEncoding("iso-8859-1") : Encoding.UTF8))
                 {
                     var resultado = stream.ReadToEnd();
                     if (tipo_contenido != null && tipo_contenido == "application/pdf")
