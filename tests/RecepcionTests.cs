@@ -78,6 +78,8 @@ namespace Dalrazo.Rf.RecepcionProveedor.Tests
         },
         p_ventana =>
         {
+          // Leaving the supplier box with the same code keeps what was prepared.
+          p_ventana.ValidateChildren();
           p_ventana.Control<Button>("btnConfirmar").PerformClick();
           albaranes = p_ventana.Control<Label>("lblAlbaranes").Text;
           lineasDespues = p_ventana.Control<DataGridView>("grdLineas").Rows.Count;
